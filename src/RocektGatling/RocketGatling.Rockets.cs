@@ -152,6 +152,7 @@ namespace RocektGatling {
         public void Start() {
             Harmony harmony = new Harmony( "plonk.rocketgatling" );
             harmony.PatchAll();
+            hasJaket = BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey( "xzxADIxzx.Jaket" );
 
             // The array is sized from the setting at start only, so later changes to it do not
             // resize it.
@@ -1005,6 +1006,20 @@ namespace RocektGatling {
 
                     
                 }
+            }
+            [HarmonyPostfix]
+            [HarmonyPatch( typeof( SpawnMenu ), "Start" )]
+            public static void FriendlyEnemySection( SpawnMenu __instance ) {
+                // The switch is a section of the spawn menu, cloned from the menu's own template. Its
+                // one button flips spawnfriendlyenemies for the enemies that start from then on.
+                friendlyenemiessection = Instantiate<SpawnMenuSectionReference>( __instance.sectionReference, __instance.sectionReference.transform.parent );
+                friendlyenemybutton = friendlyenemiessection.button;
+                friendlyenemytext = friendlyenemiessection.sectionName;
+                friendlyenemytext.text = spawnfriendlyenemies ? "Friendly enemies: ON" : "Friendly enemies: OFF";
+                friendlyenemybutton.onClick.AddListener( () => {
+                    spawnfriendlyenemies = !spawnfriendlyenemies;
+                    friendlyenemytext.text = spawnfriendlyenemies ? "Friendly enemies: ON" : "Friendly enemies: OFF";
+                } );
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( EnemyIdentifier ), "Start" )]
