@@ -34,12 +34,12 @@ SceneManager.LoadScene("Main Menu");
 Engine.RunFrame();
 Console.WriteLine($"Main Menu: {Harmony.GetAllPatchedMethods().Count()} game methods patched, Jaket loaded: {Plugin.hasJaket}");
 
-Guttertank tank = Spawn<Guttertank>("Assets/Prefabs/Enemies/Guttertank.prefab", 10f);
+Guttertank tank = Spawn<Guttertank>("Assets/Prefabs/Enemies/Guttertank.prefab", 3f);
 SceneManager.LoadScene("Level 0-1");
 Engine.RunFrame();
 Engine.RunFrame();
 BeamgunBeam beam = Object.FindObjectsOfType<BeamgunBeam>().Single();
-Console.WriteLine($"Level: crosshair beam on \"{beam.transform.parent.gameObject}\" hits {beam.hitPosition} (a guttertank stands 10 ahead)");
+Console.WriteLine($"Level: crosshair beam on \"{beam.transform.parent.gameObject}\" hits {beam.hitPosition} (a guttertank stands 3 ahead)");
 Console.WriteLine($"  explosion size multiplier {Explosion.globalSizeMulti}, player light: {Count<Light>() == 1}");
 
 RocketLauncher[] launchers = { Spawn<RocketLauncher>(weapons + "Rocket Launcher.prefab"), Spawn<RocketLauncher>(weapons + "Rocket Launcher.prefab") };

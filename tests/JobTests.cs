@@ -134,7 +134,8 @@ public class JobTests : IDisposable
         Revolver revolver = Spawn<Revolver>("Weapons/Revolver");
         RevolverBeam normal = Assert.Single(Shoot(revolver, 1));
         Assert.Equal(("Revolver Beam", null, 0), (normal.name, normal.sourceWeapon, normal.ricochetAmount));
-        Assert.Equal("Revolver Beam Super", Assert.Single(Shoot(revolver, 2)).name);
+        RevolverBeam charged = Assert.Single(Shoot(revolver, 2));
+        Assert.Equal(("Revolver Beam Super", 0), (charged.name, charged.ricochetAmount));
         Assert.Empty(Shoot(revolver, 0));
         Set(Extra + "Extra beams (default variant)", "false");
         Assert.Empty(Shoot(revolver, 2));
@@ -371,8 +372,10 @@ public class JobTests : IDisposable
         Grenade[] Press() => Host.New<Grenade>(() => { Input.Press(KeyCode.B); Frame(); });
         Grenade rocket = Assert.Single(Press());
         Assert.Equal((true, 0f, 200f, Host.Camera.position), (rocket.playerRiding, rocket.totalDamageMultiplier, rocket.rocketSpeed, rocket.transform.position));
+        Assert.Same(rocket, MonoSingleton<GrenadeList>.Instance.grenadeList.Last());
+        Engine.RunFrame(0.4f);
         Assert.Empty(Press());
-        Engine.RunFrame(0.5f);
+        Engine.RunFrame(0.1f);
         Assert.Single(Press());
         Set(Misc + "Abilities/Pocket rocket rides", "false");
         Engine.RunFrame(0.5f);
@@ -439,6 +442,7 @@ public class JobTests : IDisposable
     {
         Set(Launcher + "Rocket firing speed", "10");
         Set(DefaultAmount, "20");
+        Set(Extra + "Extra beams (alt variant) settings/Amount of extra beams", "20");
         Set(Pistol + "Firing speed", "5");
         Set(Shotguns + "ShotgunCD", "5");
         Set(Nails + "Sawgun shoots :projectile:", "true");
@@ -446,7 +450,8 @@ public class JobTests : IDisposable
         Set("Mutators/Explosions/Big explosions", "true");
         Host.Jaket(true);
         RocketLauncher launcher = Spawn<RocketLauncher>("Weapons/Rocket Launcher");
-        Revolver revolver = Spawn<Revolver>("Weapons/Revolver");
+        Revolver revolver = Spawn<Revolver>("Weapons/Revolver"), alt = Spawn<Revolver>("Weapons/Revolver");
+        alt.altVersion = true;
         Shotgun shotgun = Spawn<Shotgun>("Weapons/Shotgun");
         Nailgun sawgun = Spawn<Nailgun>("Weapons/Nailgun");
         sawgun.altVersion = true;
@@ -454,7 +459,7 @@ public class JobTests : IDisposable
         Frame();
         launcher.SendMessage("Shoot");
         Assert.Equal((0.25f, 3f, 3f, 2f), (launcher.rateOfFire, revolver.anim.speed, shotgun.anim.speed, Explosion.globalSizeMulti));
-        Assert.Equal(12, Shoot(revolver, 2).Length);
+        Assert.Equal((12, 12), (Shoot(revolver, 2).Length, Shoot(alt, 2).Length));
         Assert.Equal(5, Host.New<Projectile>(() => sawgun.SendMessage("Shoot")).Length);
     }
 }
