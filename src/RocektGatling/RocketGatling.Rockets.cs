@@ -150,7 +150,7 @@ namespace RocektGatling {
         /// once and shared by all patches.
         /// </summary>
         public void Start() {
-            Harmony harmony = new Harmony( "plonk.rocketgatling" );
+            Harmony harmony = new Harmony( PluginInfo.PLUGIN_GUID );
             harmony.PatchAll();
             hasJaket = BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey( "xzxADIxzx.Jaket" );
 
