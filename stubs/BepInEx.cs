@@ -44,11 +44,3 @@ namespace BepInEx.Bootstrap
         public static Dictionary<string, PluginInfo> PluginInfos { get; } = new Dictionary<string, PluginInfo>();
     }
 }
-
-namespace BepInEx.Configuration
-{
-    // Named by a using directive of the plug-in only.
-    public class ConfigFile
-    {
-    }
-}

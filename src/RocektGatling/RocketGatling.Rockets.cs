@@ -9,7 +9,6 @@ using Object = UnityEngine.Object;
 using TMPro;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
-using Logger = UnityEngine.Logger;
 
 namespace RocektGatling {
     /// <summary>

@@ -1,9 +1,4 @@
-using BepInEx;
 using UnityEngine;
-using UnityEngine.UI;
-using Configgy;
-using HarmonyLib;
-using BepInEx.Configuration;
 
 namespace RocketGatling
 {
