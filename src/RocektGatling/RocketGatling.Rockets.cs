@@ -110,8 +110,7 @@ namespace RocektGatling {
         /// This blocks the main thread until the Addressables load completes. Keys are asset paths.
         /// </summary>
         public static T Fetch<T>( string key ) {
-            T int0 = Addressables.LoadAssetAsync<T>( key ).WaitForCompletion();
-            return int0;
+            return Addressables.LoadAssetAsync<T>( key ).WaitForCompletion();
         }
         public static void SendHudMessage( string msg, int delay, bool silent ) {
             MonoSingleton<HudMessageReceiver>.Instance.SendHudMessage( msg, "", "", delay, silent );
@@ -231,8 +230,7 @@ namespace RocektGatling {
             if ( bigexplosions.Value ) {
                 if(hasJaket)
                 {
-                    float setExplosionMult = Mathf.Clamp( explosionmult.Value, 0f, 2f );
-                    Explosion.globalSizeMulti = setExplosionMult;
+                    Explosion.globalSizeMulti = Mathf.Clamp( explosionmult.Value, 0f, 2f );
                 }
                 else
                 {
@@ -329,8 +327,7 @@ namespace RocektGatling {
                     {
                         // With hasJaket set, the setting is held to 0–4, so the rate never falls
                         // below 0.25.
-                        float setClunker = Mathf.Clamp(RocketCoolDownFloat.Value, 0f, 4f);
-                        __instance.rateOfFire = 1f / setClunker;
+                        __instance.rateOfFire = 1f / Mathf.Clamp(RocketCoolDownFloat.Value, 0f, 4f);
                        
                     }
                 }
@@ -621,13 +618,9 @@ namespace RocektGatling {
                     if ( __instance.burnOut ) {
                         gameObject2 = GameObject.Instantiate<GameObject>( __instance.heatedNail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
                     } else {
-                        bool flag = false;
                         // The alt variation 1 weapon fires only the projectiles above and spawns
                         // no nail of its own unless burnOut is set.
-                        if ( __instance.altVersion && __instance.variation == 1 ) {
-                            flag = true;
-                        }
-                        if ( !flag ) {
+                        if ( !( __instance.altVersion && __instance.variation == 1 ) ) {
                             gameObject2 = GameObject.Instantiate<GameObject>( __instance.nail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
                         } 
                         
@@ -641,7 +634,7 @@ namespace RocektGatling {
                         gameObject2.transform.forward = __instance.cc.transform.forward;
                         // If environment lies within one unit ahead, the nail starts at the camera
                         // instead of one unit forward.
-                        if ( Physics.Raycast( __instance.cc.transform.position, __instance.cc.transform.forward, 1f, (int)LayerMaskDefaults.Get( LMD.Environment ) ) ) {
+                        if ( Physics.Raycast( __instance.cc.transform.position, __instance.cc.transform.forward, 1f, LayerMaskDefaults.Get( LMD.Environment ) ) ) {
                             gameObject2.transform.position = __instance.cc.transform.position;
                         }
                         if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
@@ -809,7 +802,7 @@ namespace RocektGatling {
                         RaycastHit raycastHit2;
                         // If a wall lies within one unit, the explosion is placed 0.1 units in
                         // front of the hit point.
-                        if ( Physics.Raycast( __instance.cam.transform.position, __instance.cam.transform.forward, out raycastHit2, 1f, (int)LayerMaskDefaults.Get( LMD.Environment ) ) ) {
+                        if ( Physics.Raycast( __instance.cam.transform.position, __instance.cam.transform.forward, out raycastHit2, 1f, LayerMaskDefaults.Get( LMD.Environment ) ) ) {
                             position = raycastHit2.point - __instance.cam.transform.forward * 0.1f;
                         }
                         GameObject gameObject = GameObject.Instantiate<GameObject>( __instance.explosion, position, __instance.cam.transform.rotation );
@@ -1087,7 +1080,6 @@ namespace RocektGatling {
                     {
                         __instance.line.SetPosition(0, __instance.line.transform.position);
                     }
-                    Vector3 vector = __instance.transform.forward * -1f;
                     RaycastHit raycastHit;
                     LayerMask layerMask = LayerMaskDefaults.Get(LMD.EnemiesAndEnvironment);
                     // The player layer is added only while canHitPlayer is set and the damage
@@ -1100,7 +1092,6 @@ namespace RocektGatling {
                     if (Physics.Raycast(__instance.transform.position, __instance.transform.forward, out raycastHit, float.PositiveInfinity, layerMask, QueryTriggerInteraction.Ignore))
                     {
                         __instance.hitPosition = raycastHit.point;
-                        vector = raycastHit.normal;
                     }
                     else
                     {
