@@ -210,12 +210,12 @@ namespace RocektGatling {
                     pocketrocketdelay = 0.5f;
                     // The rocket spawns at the camera with its rotation. Riding starts before the
                     // rocket is listed, and it deals no damage and flies twice as fast as normal.
-                    GameObject cockrocket = Instantiate<GameObject>( rocket, playercam.position, playercam.rotation );
-                    Grenade cocketrocket = cockrocket.GetComponent<Grenade>();
-                    cocketrocket.PlayerRideStart();
-                    MonoSingleton<GrenadeList>.instance.AddGrenade( cocketrocket );
-                    cocketrocket.totalDamageMultiplier = 0f;
-                    cocketrocket.rocketSpeed *= 2;
+                    GameObject rocketObject = Instantiate<GameObject>( rocket, playercam.position, playercam.rotation );
+                    Grenade rocketGrenade = rocketObject.GetComponent<Grenade>();
+                    rocketGrenade.PlayerRideStart();
+                    MonoSingleton<GrenadeList>.instance.AddGrenade( rocketGrenade );
+                    rocketGrenade.totalDamageMultiplier = 0f;
+                    rocketGrenade.rocketSpeed *= 2;
                 }
             }
             if ( pocketrocketdelay > 0f ) {
@@ -355,22 +355,22 @@ namespace RocektGatling {
                 // adds super beams. If it is off, only shotType 2 adds super beams and shotType 1
                 // adds normal ones, so other shot types add nothing.
                 if ( StrongPistolbeam.Value && __instance.altVersion == false ) {
-                    float int4 = 0;
+                    float beamCount = 0;
                     if(hasJaket == false)
                     {
-                        int4 = Beammult1.Value;
+                        beamCount = Beammult1.Value;
                     }
                     else
                     {
                         // With hasJaket set, the count is held to 0–12. A negative or zero count
                         // adds no beams.
-                        int4 = Mathf.Clamp( Beammult1.Value, 0, 12 );
+                        beamCount = Mathf.Clamp( Beammult1.Value, 0, 12 );
                     }
                     
 
                     if ( Shootaltbeams1.Value || shotType == 2 ) {
 
-                        for ( int i = 0; i < int4; i++ ) {
+                        for ( int i = 0; i < beamCount; i++ ) {
 
                             // Each axis is turned by a random angle within plus or minus the
                             // spread, so a spread of 0 follows the camera exactly.
@@ -398,7 +398,7 @@ namespace RocektGatling {
                     }
 
                     if ( Shootaltbeams1.Value == false && shotType == 1 ) {
-                        for ( int i = 0; i < int4; i++ ) {
+                        for ( int i = 0; i < beamCount; i++ ) {
 
                             GameObject obj = Instantiate<GameObject>( __instance.revolverBeam, __instance.cc.transform.position, __instance.cc.transform.rotation * UnityEngine.Quaternion.Euler( UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value)) );
                             if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
@@ -420,19 +420,19 @@ namespace RocektGatling {
                 // This is the same logic for the alt revolver, using its own count and
                 // charged-beam toggle.
                 if ( StrongPistolbeam2.Value && __instance.altVersion ) {
-                    float int1 = 0;
+                    float beamCount = 0;
                     if(hasJaket == false)
                     {
-                        int1 = Beammult2.Value;
+                        beamCount = Beammult2.Value;
                     }
                     else
                     {
-                        int1 = Mathf.Clamp( Beammult2.Value, 0, 12 );
+                        beamCount = Mathf.Clamp( Beammult2.Value, 0, 12 );
                     }
                     
                     if ( Shootaltbeams2.Value || shotType == 2 ) {
 
-                        for ( int i = 0; i < int1; i++ ) {
+                        for ( int i = 0; i < beamCount; i++ ) {
 
                             GameObject obj = Instantiate<GameObject>( __instance.revolverBeamSuper, __instance.cc.transform.position, __instance.cc.transform.rotation * Quaternion.Euler( UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value) ) );
                             if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
@@ -452,7 +452,7 @@ namespace RocektGatling {
                     }
 
                     if ( Shootaltbeams2.Value == false && shotType == 1 ) {
-                        for ( int i = 0; i < int1; i++ ) {
+                        for ( int i = 0; i < beamCount; i++ ) {
 
                             GameObject obj = Instantiate<GameObject>( __instance.revolverBeam, __instance.cc.transform.position, __instance.cc.transform.rotation * UnityEngine.Quaternion.Euler( UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value), UnityEngine.Random.Range(-BeamSpread.Value, BeamSpread.Value)) );
                             if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
@@ -478,20 +478,20 @@ namespace RocektGatling {
             [HarmonyPatch( typeof( Revolver ), "Update" )]
             public static void revupd( Revolver __instance ) {
 
-                float int5 = 0;
+                float animationSpeed = 0;
 
                 if (hasJaket == false)
                 {
-                    int5 = firingspeed.Value;
+                    animationSpeed = firingspeed.Value;
                 }
                 else
                 {
-                    int5 = Mathf.Clamp(firingspeed.Value, 0f, 3f);
+                    animationSpeed = Mathf.Clamp(firingspeed.Value, 0f, 3f);
                 }
                 
                 // This runs before every Revolver Update and sets the animation speed each frame,
                 // so 2 doubles it. With hasJaket set, the value is held to 0–3.
-                __instance.anim.speed = int5;
+                __instance.anim.speed = animationSpeed;
 
             }
             [HarmonyPostfix]
@@ -542,12 +542,12 @@ namespace RocektGatling {
                             // Projectiles spawn one unit ahead of the camera with the nailgun's
                             // rotation. The random spread is then applied on each axis within plus
                             // or minus the spread setting.
-                            GameObject projector = Instantiate<GameObject>( projectile, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
-                            projector.transform.Rotate( rotation );
-                            projector.GetComponent<Projectile>().playerBullet = true;
-                            projector.GetComponent<Projectile>().friendly = true;
-                            projector.GetComponent<Projectile>().explosive = false;
-                            projector.GetComponent<Projectile>().damage = 5f;
+                            GameObject projectileObject = Instantiate<GameObject>( projectile, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
+                            projectileObject.transform.Rotate( rotation );
+                            projectileObject.GetComponent<Projectile>().playerBullet = true;
+                            projectileObject.GetComponent<Projectile>().friendly = true;
+                            projectileObject.GetComponent<Projectile>().explosive = false;
+                            projectileObject.GetComponent<Projectile>().damage = 5f;
                         }
                     }
                     __instance.UpdateAnimationWeight();
@@ -569,34 +569,34 @@ namespace RocektGatling {
                     if ( __instance.barrelNum >= __instance.shootPoints.Length ) {
                         __instance.barrelNum = 0;
                     }
-                    GameObject gameObject;
+                    GameObject flash;
                     if ( __instance.burnOut ) {
-                        gameObject = GameObject.Instantiate<GameObject>( __instance.muzzleFlash2, __instance.shootPoints[__instance.barrelNum].transform );
+                        flash = GameObject.Instantiate<GameObject>( __instance.muzzleFlash2, __instance.shootPoints[__instance.barrelNum].transform );
                     } else {
-                        gameObject = GameObject.Instantiate<GameObject>( __instance.muzzleFlash, __instance.shootPoints[__instance.barrelNum].transform );
+                        flash = GameObject.Instantiate<GameObject>( __instance.muzzleFlash, __instance.shootPoints[__instance.barrelNum].transform );
                     }
                     if ( !__instance.altVersion ) {
-                        AudioSource component = gameObject.GetComponent<AudioSource>();
+                        AudioSource flashAudio = flash.GetComponent<AudioSource>();
                         if ( __instance.burnOut ) {
                             // Volume drops by twice the delay, clamped at 0. A delay of 0.1 gives
                             // 0.45, and any delay of 0.325 or more gives silence.
-                            component.volume = 0.65f - __instance.wid.delay * 2f;
-                            if ( component.volume < 0f ) {
-                                component.volume = 0f;
+                            flashAudio.volume = 0.65f - __instance.wid.delay * 2f;
+                            if ( flashAudio.volume < 0f ) {
+                                flashAudio.volume = 0f;
                             }
-                            component.pitch = 2f;
+                            flashAudio.pitch = 2f;
                             __instance.currentSpread = __instance.spread * 2f;
                         } else {
                             if ( __instance.heatSinks < 1f ) {
-                                component.pitch = 0.75f;
-                                component.volume = 0.25f - __instance.wid.delay * 2f;
-                                if ( component.volume < 0f ) {
-                                    component.volume = 0f;
+                                flashAudio.pitch = 0.75f;
+                                flashAudio.volume = 0.25f - __instance.wid.delay * 2f;
+                                if ( flashAudio.volume < 0f ) {
+                                    flashAudio.volume = 0f;
                                 }
                             } else {
-                                component.volume = 0.65f - __instance.wid.delay * 2f;
-                                if ( component.volume < 0f ) {
-                                    component.volume = 0f;
+                                flashAudio.volume = 0.65f - __instance.wid.delay * 2f;
+                                if ( flashAudio.volume < 0f ) {
+                                    flashAudio.volume = 0f;
                                 }
                             }
                             __instance.currentSpread = __instance.spread;
@@ -614,14 +614,14 @@ namespace RocektGatling {
                     } else {
                         __instance.currentSpread = 0f;
                     }
-                    GameObject gameObject2 = null;
+                    GameObject nailObject = null;
                     if ( __instance.burnOut ) {
-                        gameObject2 = GameObject.Instantiate<GameObject>( __instance.heatedNail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
+                        nailObject = GameObject.Instantiate<GameObject>( __instance.heatedNail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
                     } else {
                         // The alt variation 1 weapon fires only the projectiles above and spawns
                         // no nail of its own unless burnOut is set.
                         if ( !( __instance.altVersion && __instance.variation == 1 ) ) {
-                            gameObject2 = GameObject.Instantiate<GameObject>( __instance.nail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
+                            nailObject = GameObject.Instantiate<GameObject>( __instance.nail, __instance.cc.transform.position + __instance.cc.transform.forward, __instance.transform.rotation );
                         } 
                         
                     }
@@ -630,26 +630,26 @@ namespace RocektGatling {
                         // to full in 8 shots.
                         __instance.heatUp = Mathf.MoveTowards( __instance.heatUp, 1f, 0.125f);
                     }
-                    if ( gameObject2 != null ) {
-                        gameObject2.transform.forward = __instance.cc.transform.forward;
+                    if ( nailObject != null ) {
+                        nailObject.transform.forward = __instance.cc.transform.forward;
                         // If environment lies within one unit ahead, the nail starts at the camera
                         // instead of one unit forward.
                         if ( Physics.Raycast( __instance.cc.transform.position, __instance.cc.transform.forward, 1f, LayerMaskDefaults.Get( LMD.Environment ) ) ) {
-                            gameObject2.transform.position = __instance.cc.transform.position;
+                            nailObject.transform.position = __instance.cc.transform.position;
                         }
                         if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
-                            gameObject2.transform.position = __instance.cc.transform.position + ( __instance.targeter.CurrentTarget.bounds.center - __instance.cc.transform.position ).normalized;
-                            gameObject2.transform.LookAt( __instance.targeter.CurrentTarget.bounds.center );
+                            nailObject.transform.position = __instance.cc.transform.position + ( __instance.targeter.CurrentTarget.bounds.center - __instance.cc.transform.position ).normalized;
+                            nailObject.transform.LookAt( __instance.targeter.CurrentTarget.bounds.center );
                         }
                         // Each axis gets up to a third of the current spread, so 45° gives plus or
                         // minus 15°.
-                        gameObject2.transform.Rotate( UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ), UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ), UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ) );
+                        nailObject.transform.Rotate( UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ), UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ), UnityEngine.Random.Range( -__instance.currentSpread / 3f, __instance.currentSpread / 3f ) );
                         Rigidbody rigidbody;
-                        if ( gameObject2.TryGetComponent<Rigidbody>( out rigidbody ) ) {
-                            rigidbody.velocity = gameObject2.transform.forward * 200f;
+                        if ( nailObject.TryGetComponent<Rigidbody>( out rigidbody ) ) {
+                            rigidbody.velocity = nailObject.transform.forward * 200f;
                         }
                         Nail nail;
-                        if ( gameObject2.TryGetComponent<Nail>( out nail ) ) {
+                        if ( nailObject.TryGetComponent<Nail>( out nail ) ) {
                             nail.sourceWeapon = __instance.gc.currentWeapon;
                             // projectileVariationTypes must have an entry for every variation
                             // index.
@@ -685,20 +685,20 @@ namespace RocektGatling {
             [HarmonyPatch( typeof( Shotgun ), "Update" )]
             public static void bsg( Shotgun __instance ) {
                 if ( ShotgunGatling.Value ) {
-                    float int5 = 0;
+                    float animationSpeed = 0;
 
                     if(hasJaket == false)
                     {
-                        int5 = ShotgunCD.Value;  
+                        animationSpeed = ShotgunCD.Value;  
                     }
                     else
                     {
-                        int5 = Mathf.Clamp(ShotgunCD.Value, 0f, 3f);
+                        animationSpeed = Mathf.Clamp(ShotgunCD.Value, 0f, 3f);
                     }
                     
                     // The animation speed is set every frame, and with hasJaket set it is held to
                     // 0–3. When the feature is off, the speed returns to 1.
-                    __instance.anim.speed = int5;
+                    __instance.anim.speed = animationSpeed;
 
                 }
                 if ( ShotgunGatling.Value == false && __instance.anim.speed != 1f ) {
@@ -715,42 +715,42 @@ namespace RocektGatling {
                     // This is the number of beams. The default variant fires 12. The pump variant
                     // fires 10, 16 or 24 at charge 0, 1 or 2, and at charge 3 it fires none and
                     // spawns an explosion instead.
-                    int magnitude = 12;
+                    int beamCount = 12;
                     if ( __instance.variation == 1 ) {
                         switch (__instance.primaryCharge) {
                             case 0:
-                                magnitude = 10;
+                                beamCount = 10;
                                 __instance.gunAud.pitch = UnityEngine.Random.Range( 1.15f, 1.25f );
                                 break;
                             case 1:
-                                magnitude = 16;
+                                beamCount = 16;
                                 __instance.gunAud.pitch = UnityEngine.Random.Range( 0.95f, 1.05f );
                                 break;
                             case 2:
-                                magnitude = 24;
+                                beamCount = 24;
                                 __instance.gunAud.pitch = UnityEngine.Random.Range( 0.75f, 0.85f );
                                 break;
                             case 3:
-                                magnitude = 0;
+                                beamCount = 0;
                                 __instance.gunAud.pitch = UnityEngine.Random.Range( 0.75f, 0.85f );
                                 break;
                         }
                     }
                     MonoSingleton<CameraController>.Instance.StopShake();
-                    Vector3 position2 = __instance.cam.transform.forward;
+                    Vector3 aimDirection = __instance.cam.transform.forward;
                     if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
-                        position2 = __instance.targeter.CurrentTarget.bounds.center - __instance.cam.transform.position;
+                        aimDirection = __instance.targeter.CurrentTarget.bounds.center - __instance.cam.transform.position;
                     }
                     // This is the point-blank zone: every body collider within 4 units along the
                     // aim takes 4 damage, pushed away from the shotgun. The quickdraw bonus
                     // applies only while the Equip animation plays.
-                    __instance.rhits = Physics.RaycastAll( __instance.cam.transform.position, position2, 4f, __instance.shotgunZoneLayerMask );
+                    __instance.rhits = Physics.RaycastAll( __instance.cam.transform.position, aimDirection, 4f, __instance.shotgunZoneLayerMask );
                     if ( __instance.rhits.Length != 0 ) {
                         foreach (RaycastHit raycastHit in __instance.rhits) {
                             if ( raycastHit.collider.gameObject.CompareTag( "Body" ) ) {
-                                EnemyIdentifierIdentifier componentInParent = raycastHit.collider.GetComponentInParent<EnemyIdentifierIdentifier>();
-                                if ( componentInParent && componentInParent.eid ) {
-                                    EnemyIdentifier eid = componentInParent.eid;
+                                EnemyIdentifierIdentifier identifier = raycastHit.collider.GetComponentInParent<EnemyIdentifierIdentifier>();
+                                if ( identifier && identifier.eid ) {
+                                    EnemyIdentifier eid = identifier.eid;
                                     if ( !eid.dead && !eid.blessed && __instance.anim.GetCurrentAnimatorStateInfo( 0 ).IsName( "Equip" ) ) {
                                         MonoSingleton<StyleHUD>.Instance.AddPoints( 50, "ultrakill.quickdraw", __instance.gc.currentWeapon, eid, -1, "", "" );
                                     }
@@ -767,7 +767,7 @@ namespace RocektGatling {
                     }
                     MonoSingleton<RumbleManager>.Instance.SetVibrationTracked( RumbleProperties.GunFireProjectiles, __instance.gameObject );
                     if ( !( __instance.variation == 1 && __instance.primaryCharge == 3 ) ) {
-                        for ( int i = 0; i < magnitude; i++ ) {
+                        for ( int i = 0; i < beamCount; i++ ) {
 
                             GameObject obj = Instantiate<GameObject>( pistolbeam, __instance.cam.transform.position, __instance.cam.transform.rotation );
                             RevolverBeam beam = obj.GetComponent<RevolverBeam>();
@@ -798,18 +798,18 @@ namespace RocektGatling {
                             }
                         }
                     } else {
-                        Vector3 position = __instance.cam.transform.position + __instance.cam.transform.forward;
-                        RaycastHit raycastHit2;
+                        Vector3 explosionPosition = __instance.cam.transform.position + __instance.cam.transform.forward;
+                        RaycastHit wallHit;
                         // If a wall lies within one unit, the explosion is placed 0.1 units in
                         // front of the hit point.
-                        if ( Physics.Raycast( __instance.cam.transform.position, __instance.cam.transform.forward, out raycastHit2, 1f, LayerMaskDefaults.Get( LMD.Environment ) ) ) {
-                            position = raycastHit2.point - __instance.cam.transform.forward * 0.1f;
+                        if ( Physics.Raycast( __instance.cam.transform.position, __instance.cam.transform.forward, out wallHit, 1f, LayerMaskDefaults.Get( LMD.Environment ) ) ) {
+                            explosionPosition = wallHit.point - __instance.cam.transform.forward * 0.1f;
                         }
-                        GameObject gameObject = GameObject.Instantiate<GameObject>( __instance.explosion, position, __instance.cam.transform.rotation );
+                        GameObject explosionObject = GameObject.Instantiate<GameObject>( __instance.explosion, explosionPosition, __instance.cam.transform.rotation );
                         if ( __instance.targeter.CurrentTarget && __instance.targeter.IsAutoAimed ) {
-                            gameObject.transform.LookAt( __instance.targeter.CurrentTarget.bounds.center );
+                            explosionObject.transform.LookAt( __instance.targeter.CurrentTarget.bounds.center );
                         }
-                        foreach (Explosion explosion in gameObject.GetComponentsInChildren<Explosion>()) {
+                        foreach (Explosion explosion in explosionObject.GetComponentsInChildren<Explosion>()) {
                             explosion.sourceWeapon = __instance.gc.currentWeapon;
                             explosion.enemyDamageMultiplier = 1f;
                             // The overcharge blast here is 1.5 times its normal maximum size and
