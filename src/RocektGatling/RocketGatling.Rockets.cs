@@ -295,7 +295,7 @@ namespace RocektGatling {
 
             [HarmonyPrefix]
             [HarmonyPatch( typeof( RocketLauncher ), "Shoot" )]
-            public static void patch_PreUpdate( RocketLauncher __instance ) {
+            public static void RocketGatlingPatch( RocketLauncher __instance ) {
                 if ( Enabled_RocketGatling.Value ) {
                     // Below 0.33 the launcher's muzzleFlash slot is filled with clunkSound. The
                     // flash cached from the first launcher's Start restores it otherwise.
@@ -476,7 +476,7 @@ namespace RocektGatling {
 
             [HarmonyPrefix]
             [HarmonyPatch( typeof( Revolver ), "Update" )]
-            public static void revupd( Revolver __instance ) {
+            public static void RevolverFiringSpeedPatch( Revolver __instance ) {
 
                 float animationSpeed = 0;
 
@@ -496,14 +496,14 @@ namespace RocektGatling {
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Revolver ), "Shoot" )]
-            public static void revsht( Revolver __instance ) {
+            public static void RevolverFullChargePatch( Revolver __instance ) {
                 // This runs after every Revolver Shoot and overwrites the charge Shoot left
                 // behind.
                 __instance.shootCharge = 99f;
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( WeaponCharges ), "Update" )]
-            public static void upd( WeaponCharges __instance ) {
+            public static void InfiniteNailgunAmmoPatch( WeaponCharges __instance ) {
                 // A postfix on every WeaponCharges Update, so nails and saws spent in Shoot are
                 // back to full by the end of the same frame.
                 if ( BuffNailgun.Value ) {
@@ -521,7 +521,7 @@ namespace RocektGatling {
             /// </summary>
             [HarmonyPrefix]
             [HarmonyPatch( typeof( Nailgun ), "Shoot" )]
-            public static bool nailbuff( Nailgun __instance ) {
+            public static bool ProjectileSawgunPatch( Nailgun __instance ) {
                 if ( projectilenails.Value ) {
 
                     if ( __instance.variation == 1 && __instance.altVersion ) {
@@ -683,7 +683,7 @@ namespace RocektGatling {
             }
             [HarmonyPrefix]
             [HarmonyPatch( typeof( Shotgun ), "Update" )]
-            public static void bsg( Shotgun __instance ) {
+            public static void ShotgunGatlingPatch( Shotgun __instance ) {
                 if ( ShotgunGatling.Value ) {
                     float animationSpeed = 0;
 
@@ -851,7 +851,7 @@ namespace RocektGatling {
 
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Guttertank ), "FireRocket" )]
-            public static void buffguttertank_1( Guttertank __instance ) {
+            public static void BuffGuttertankFireRocket( Guttertank __instance ) {
                 if ( BuffGuttertank.Value ) {
                     // After every rocket, the next shot comes after 0.5–1 s.
                     __instance.shootCooldown = UnityEngine.Random.Range( 0.5f, 1f );
@@ -859,7 +859,7 @@ namespace RocektGatling {
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Guttertank ), "PrepMine" )]
-            public static void buffguttertank_2( Guttertank __instance ) {
+            public static void BuffGuttertankPrepMine( Guttertank __instance ) {
                 if ( BuffGuttertank.Value ) {
                     // After every mine, the next one comes after 1–1.5 s.
                     __instance.mineCooldown = UnityEngine.Random.Range( 1f, 1.5f );
@@ -867,7 +867,7 @@ namespace RocektGatling {
             }
             [HarmonyPrefix]
             [HarmonyPatch( typeof( Guttertank ), "FallImpact" )]
-            public static void buffguttertank_3( Guttertank __instance ) {
+            public static void BuffGuttertankBeforeFallImpact( Guttertank __instance ) {
                 if ( BuffGuttertank.Value ) {
 
                     __instance.anim.speed = 2f;
@@ -887,7 +887,7 @@ namespace RocektGatling {
 
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Guttertank ), "FallImpact" )]
-            public static void buffguttertank_4( Guttertank __instance ) {
+            public static void BuffGuttertankAfterFallImpact( Guttertank __instance ) {
                 if ( BuffGuttertank.Value && !Revertgutterpatch.Value ) {
                     if ( __instance.difficulty >= 3 ) {
                         // Speed is a base of 1.5–3 by difficulty plus modifier/3 times difficulty.
@@ -910,7 +910,7 @@ namespace RocektGatling {
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Guttertank ), "StopParryable" )]
-            public static void buffguttertank_5( Guttertank __instance ) {
+            public static void BuffGuttertankStopParryable( Guttertank __instance ) {
                 if ( BuffGuttertank.Value || GutterEnrage.Value ) {
                     if ( __instance.difficulty >= 3 ) {
                         // After a parry window, speed is a difficulty factor of 1, 0.9, 0.8 or 0.6
@@ -928,7 +928,7 @@ namespace RocektGatling {
             }
             [HarmonyPostfix]
             [HarmonyPatch( typeof( Guttertank ), "GotParried" )]
-            public static void buffguttertank_6( Guttertank __instance ) {
+            public static void BuffGuttertankGotParried( Guttertank __instance ) {
                 if ( BuffGuttertank.Value || GutterEnrage.Value ) {
                     if ( __instance.difficulty >= 3 ) {
                         __instance.anim.speed = 1f * __instance.eid.speedBuffModifier;
